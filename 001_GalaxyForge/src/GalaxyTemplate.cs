@@ -1,0 +1,998 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using Ixlelia.Archive;
+using Ixlelia.Galaxy;
+using System.Drawing.Design;
+using System.ComponentModel;
+using Ixlelia;
+
+namespace GalaxyForge
+{
+	public class GalaxyTemplate
+	{
+		public int MinGalaxyWidth;
+		public int MinGalaxyHeight;
+
+		public event GalaxyTemplateChangedEventHandler onTemplateChanged;
+		public event GalaxyEntityChangedEventHandler onEntityChanged;
+		public event GalaxyPlayerChangedEventHandler onPlayerChanged;
+
+		private int randomSeed;
+
+		private string lastUsedFileName;
+		
+		private bool isBrowsable;
+		private string browsePictureName;
+		private string browseDescription;
+		private float galaxyWidth;
+		private float galaxyHeight;
+		private float metersPerGalaxyUnit;
+		private float pixelsPerGalaxyUnit;
+		private float defaultStarRadius;
+		private int defaultPlayerStartingCredits;
+		private int defaultPlayerStartingMetal;
+		private int defaultPlayerStartingCrystal;
+		private int homePlanetPopulation;
+		private int homePlanetCivilianModules;
+		private int homePlanetTacticalModules;
+		private int homePlanetHome;
+		private int homePlanetArtifact;
+		private int homePlanetInfrastructure;
+		private int nextStarNameUniqueId;
+		private int nextPlanetNameUniqueId;
+		private List<GalaxyPlayer> players;
+		private List<GalaxyStar> stars;
+		private List<GalaxyPosEntity> posEntities;
+		private List<GalaxyEntity> entities;
+		private List<GalaxyScenarioPlanetItemsTemplate> templates;
+		private GalaxyEntity selectedEntity;
+		private bool isFirstCapitalShipIsFlagship;
+		private int artifactDensity;
+		private int planetBonusDensity;
+		private GalaxyScenarioGameType[] recommendedGameTypes;
+		private string nextPlanetTypeToAdd;
+
+		private bool ignoreGalaxyChanges;
+		private bool ignoreEntityChanges;
+
+		public enum CanAddConnection
+		{
+			Yes,
+			NoAsDuplicateEndPoints,
+			NoAsStarsDiffer,
+			NoAsAlreadyExists
+		}
+
+		public GalaxyTemplate()
+		{
+			this.randomSeed = 1;
+			this.ignoreGalaxyChanges = false;
+			this.ignoreEntityChanges = false;
+			this.Reset(true);
+		}
+
+		public void Reset(bool addStartingStar)
+		{
+			this.lastUsedFileName = "";
+			
+			this.isBrowsable = true;
+			this.browsePictureName = "";
+			this.browseDescription = "TODO - Add Description Here.";
+
+			this.galaxyWidth = 300;
+			this.galaxyHeight = 300;
+			this.metersPerGalaxyUnit = 25000;
+			this.pixelsPerGalaxyUnit = 2;
+			this.defaultStarRadius = 100;
+			this.defaultPlayerStartingCredits = 3000;
+			this.defaultPlayerStartingMetal = 800;
+			this.defaultPlayerStartingCrystal = 250;
+			this.nextStarNameUniqueId = 0;
+			this.nextPlanetNameUniqueId = 0;
+			this.players = new List<GalaxyPlayer>();
+			this.stars = new List<GalaxyStar>();
+			this.posEntities = new List<GalaxyPosEntity>();
+			this.entities = new List<GalaxyEntity>();
+			this.templates = new List<GalaxyScenarioPlanetItemsTemplate>();
+			this.selectedEntity = null;
+			this.isFirstCapitalShipIsFlagship = true;
+			this.artifactDensity = 15;
+			this.planetBonusDensity = 40;
+			this.recommendedGameTypes = new GalaxyScenarioGameType[0];
+			this.nextPlanetTypeToAdd = "Terran";
+			this.homePlanetPopulation = 3;
+			this.homePlanetCivilianModules = 1;
+			this.homePlanetTacticalModules = 0;
+			this.homePlanetHome = 1;
+			this.homePlanetArtifact = 10;
+			this.homePlanetInfrastructure = 2;
+
+			// The reset is announced before the starting star is added. AddStar and AddPlanet then
+			// report their own changes.
+			this.OnAllChanged();
+
+			// The default layout puts one star at the map centre, with two home planets owned by
+			// the two new players, one star radius to its left and one to its right. For example,
+			// on the default 300 by 300 map with radius 100, the star sits at (150,150) and the
+			// planets at (50,150) and (250,150). This is skipped if StarNames is empty.
+			if (addStartingStar && GalaxyScenarioDef.StarNames.Length > 0)
+			{
+				GalaxyStar star = this.AddStar(GalaxyScenarioDef.StarNames[0], new Point((int) this.GalaxyWidth/2, (int) this.GalaxyHeight/2));
+
+				this.AddPlayer("NewPlayer0", "NewPlayer0");
+				GalaxyPlanet planet = this.AddPlanet("TerranHome", new Point(star.Position.X - (int)star.Radius, star.Position.Y), star);
+				planet.IsHomePlanet = true;
+				planet.Owner = "NewPlayer0";
+
+				this.AddPlayer("NewPlayer1", "NewPlayer1");
+				planet = this.AddPlanet("TerranHome", new Point(star.Position.X + (int)star.Radius, star.Position.Y), star);
+				planet.IsHomePlanet = true;
+				planet.Owner = "NewPlayer1";
+			}
+		}
+
+		#region Properties
+
+		#region Basic Galaxy Properties
+
+		[Browsable(false)]
+		public string LastUsedFileName
+		{
+			get { return this.lastUsedFileName; }
+		}
+
+		// this value only applies if you open a random file.
+		[DisplayName("Random Seed"), Description("This value only applies if you open a randomized galaxy file. For example if you opened a galaxy file that was generated by the in-game map designer."), CategoryAttribute("Edit")]
+		public int RandomSeed
+		{
+			get { return this.randomSeed; }
+			set { this.randomSeed = value; }
+		}
+
+		// is the map browsable
+		[CategoryAttribute("Display"), Description("Controls if this map will show up in the in-game galaxy list. This should only be needed for making maps that will only be used by the Front End."), DisplayName("Is Browsable")]
+		public bool IsBrowsable
+		{
+			get { return this.isBrowsable; }
+			set { this.isBrowsable = value; }
+		}
+
+		// browse picture
+		[CategoryAttribute("Display"), Description("The in-game picture that is displayed when the user selects the map."), DisplayName("Browse Picture")]
+		public string BrowsePictureName
+		{
+			get { return this.browsePictureName; }
+			set
+			{
+				this.browsePictureName = value;
+				this.OnChanged(GalaxyTemplateChangeType.MinorProperty);
+			}
+		}
+
+		// browse description
+		[CategoryAttribute("Display"), Description("The in-game description that is displayed when the user selects the map. Descriptions of the format IDS<xxx> will attempt to load the descrption from the localized strings file."), DisplayName("Browse Description")]
+		public string BrowseDescription
+		{
+			get { return this.browseDescription; }
+			set
+			{
+				this.browseDescription = value;
+				this.OnChanged(GalaxyTemplateChangeType.MinorProperty);
+			}
+		}
+
+		// The galaxy's width
+		[CategoryAttribute("Edit"), DisplayName("Scroll Width")]
+		public float GalaxyWidth
+		{
+			get { return this.galaxyWidth; }
+			set
+			{
+				this.galaxyWidth = value;
+				this.OnChanged(GalaxyTemplateChangeType.Dimensions);
+			}
+		}
+		// The galaxy's height
+		[CategoryAttribute("Edit"), DisplayName("Scroll Height")]
+		public float GalaxyHeight
+		{
+			get { return this.galaxyHeight; }
+			set
+			{
+				this.galaxyHeight = value;
+				this.OnChanged(GalaxyTemplateChangeType.Dimensions);
+			}
+		}
+
+		// size of new stars
+		[Category("Defaults"), DisplayName("New Star Radius"), Description("Radius of new stars.")]
+		public float DefaultStarRadius
+		{
+			get { return this.defaultStarRadius; }
+			set { this.defaultStarRadius = value; }
+		}
+
+		// starting credits of new players
+		[Category("Defaults"), DisplayName("New Player Starting Credits"), Description("Starting credits of new players.")]
+		public int DefaultPlayerStartingCredits
+		{
+			get { return this.defaultPlayerStartingCredits; }
+			set { this.defaultPlayerStartingCredits = value; }
+		}
+		// starting metal of new players
+		[Category("Defaults"), DisplayName("New Player Starting Metal"), Description("Starting metal of new players.")]
+		public int DefaultPlayerStartingMetal
+		{
+			get { return this.defaultPlayerStartingMetal; }
+			set { this.defaultPlayerStartingMetal = value; }
+		}
+		// starting crystal of new players
+		[Category("Defaults"), DisplayName("New Player Starting Crystal"), Description("Starting crystal of new players.")]
+		public int DefaultPlayerStartingCrystal
+		{
+			get { return this.defaultPlayerStartingCrystal; }
+			set { this.defaultPlayerStartingCrystal = value; }
+		}
+		// home planet infastructure
+		[CategoryAttribute("Home Planet"), DisplayName("Infrastructure")]
+		public int HomePlanetsInfrastructure
+		{
+			get { return this.homePlanetInfrastructure; }
+			set { this.homePlanetInfrastructure = value; }
+		}
+		// home planet artifacts
+		[CategoryAttribute("Home Planet"), DisplayName("Exploration")]
+		public int HomePlanetsArtifact
+		{
+			get { return this.homePlanetArtifact; }
+			set { this.homePlanetArtifact = value; }
+		}
+		// home planet home size
+		[CategoryAttribute("Home Planet"), Browsable(false)]
+		public int HomePlanetsHome
+		{
+			get { return this.homePlanetHome; }
+			set { this.homePlanetHome = value; }
+		}
+		// home planet tactical size
+		[CategoryAttribute("Home Planet"), DisplayName("Tactical")]
+		public int HomePlanetsTacticalModules
+		{
+			get { return this.homePlanetTacticalModules; }
+			set { this.homePlanetTacticalModules = value; }
+		}
+		// home planet civilian size
+		[CategoryAttribute("Home Planet"), DisplayName("Logistical")]
+		public int HomePlanetsCivilianModules
+		{
+			get { return this.homePlanetCivilianModules; }
+			set { this.homePlanetCivilianModules = value; }
+		}
+		// home planet population
+		[CategoryAttribute("Home Planet"), DisplayName("Population")]
+		public int HomePlanetsPopulation
+		{
+			get { return this.homePlanetPopulation; }
+			set { this.homePlanetPopulation = value; }
+		}
+		// is the first capital ship a flagship
+		[Description("Is the first capital ship built by players free to build?"), Category("Galaxy"), DisplayName("Is First Capital Ship Free")]
+		public bool IsFirstCapitalShipIsFlagship
+		{
+			get { return this.isFirstCapitalShipIsFlagship; }
+			set { this.isFirstCapitalShipIsFlagship = value; }
+		}
+		// planet artifact chance [0-100]
+		[CategoryAttribute("Galaxy"), Description("Value from 0-100. Controls what percentage of planets will have artifacts on them."), DisplayName("Planet Artifact Density")]
+		public int ArtifactDensity
+		{
+			get { return this.artifactDensity; }
+			set { this.artifactDensity = value; }
+		}
+		// planet bonus chance [0-100]
+		[Description("Value from 0-100. Controls what percentage of planets will have planet bonuses on them."), DisplayName("Planet Bonus Density"), Category("Galaxy")]
+		public int PlanetBonusDensity
+		{
+			get { return this.planetBonusDensity; }
+			set { this.planetBonusDensity = value; }
+		}
+		// zoom level of the galaxy
+		[CategoryAttribute("Galaxy"), DisplayName("Scale"), Description("Controls how big the galaxy. Large values will spread out your galaxy.")]
+		public float MetersPerGalaxyUnit
+		{
+			get { return this.metersPerGalaxyUnit; }
+			set { this.metersPerGalaxyUnit = value; }
+		}
+
+		#endregion
+
+		#region Players
+
+		// The max players allowed
+		[Browsable(false), Category("Galaxy")]
+		public int MaxPossibleHumanPlayerCount
+		{
+			get { return 10; }
+		}
+
+		// currently defined players
+		[DisplayName("Players"), Description("How many players are setup for this galaxy. Use the Players dialog to edit players."), Category("Galaxy")]
+		public int MaxHumanPlayerCount
+		{
+			get { return this.players.Count; }
+		}
+		
+		// the game types that are recommendations for this galaxy
+		[CategoryAttribute("Galaxy"), Description("Shows what player combinations are desired for this galaxy."), DisplayName("Recommended Players")]
+		public GalaxyScenarioGameType[] RecommendedGameTypes
+		{
+			get { return this.recommendedGameTypes; }
+			set { this.recommendedGameTypes = value; }
+		}
+
+		#endregion
+
+		// what type of planet will be created by default
+		[Editor(typeof(PlanetTypeEditor), typeof(System.Drawing.Design.UITypeEditor)), Category("Defaults"), DisplayName("New Planet Type"), Description("What type of planet will be created when a new planet is added.")]
+		public string NextPlanet
+		{
+			get { return this.nextPlanetTypeToAdd; }
+			set { this.nextPlanetTypeToAdd = value; }
+		}
+
+		#region Backing Store Properties
+
+		[Browsable(false)]
+		public int NextStarNameUniqueId
+		{
+			get { return this.nextStarNameUniqueId; }
+			set { this.nextStarNameUniqueId = value; }
+		}
+		[Browsable(false)]
+		public int NextPlanetNameUniqueId
+		{
+			get { return this.nextPlanetNameUniqueId; }
+			set { this.nextPlanetNameUniqueId = value; }
+		}
+		[Browsable(false)]
+		public List<GalaxyScenarioPlanetItemsTemplate> Templates
+		{
+			get { return this.templates; }
+		}
+
+		#endregion
+
+		#endregion
+
+		#region Players
+
+		public int GetPlayerPlanetCount(string owner)
+		{
+			int count = 0;
+			foreach (GalaxyStar star in this.stars)
+			{
+				foreach (GalaxyPlanet planet in star.Planets)
+				{
+					if (planet.Owner == owner)
+					{
+						++count;
+					}
+				}
+			}
+			return count;
+		}
+
+		// get a bounded team index that is between -1 (no team) and MaxPossibleHumanPlayerCount-1
+		public int GetBoundedTeamIndex(int value)
+		{
+			int result = value;
+			if (value < -1)
+			{
+				result = -1;
+			}
+			else if (value >= this.MaxPossibleHumanPlayerCount)
+			{
+				result = this.MaxPossibleHumanPlayerCount - 1;
+			}
+			return result;
+		}
+
+		// get a player by name
+		public GalaxyPlayer GetPlayer(string name)
+		{
+			foreach (GalaxyPlayer player in this.players)
+			{
+				if (player.DesignName == name)
+				{
+					return player;
+				}
+			}
+			return null;
+		}
+
+		private void AddPlayer(GalaxyPlayer player)
+		{
+			this.players.Add(player);
+			this.OnChanged(GalaxyTemplateChangeType.Players);
+		}
+		public void AddPlayer(string designName, string inGameName)
+		{
+			GalaxyPlayer player = new GalaxyPlayer(this, designName, inGameName);
+			this.AddPlayer(player);
+		}
+
+		public void RemovePlayer(GalaxyPlayer player)
+		{
+			// The player is dropped first, then every entity is told the design name, so owner
+			// fields that named the player are cleared.
+			this.players.Remove(player);
+
+			// anything that reference this players must stop referencing the player
+			// e.g. Any planet whose owner was this player must now have no owner.
+			foreach (GalaxyEntity entity in this.entities)
+			{
+				entity.HandlePlayerRemoved(player.DesignName);
+			}
+
+			this.OnChanged(GalaxyTemplateChangeType.Players);
+		}
+
+		/// <summary>
+		/// Only the home-planet flag is cleared. The planets keep this owner.
+		/// </summary>
+		public void RemovePlayerHomePlanet(string name)
+		{
+			// remove this player's existing home planet.
+			foreach (GalaxyStar star in this.stars)
+			{
+				foreach (GalaxyPlanet planet in star.Planets)
+				{
+					if (planet.Owner == name && planet.IsHomePlanet == true)
+						planet.IsHomePlanet = false;
+				}
+			}
+		}
+
+		#endregion
+
+		#region Basic Galaxy Properties
+		// readonly
+		[Browsable(false)]
+		public List<GalaxyPlayer> Players
+		{
+			get { return this.players; }
+		}
+
+		/// <summary>
+		/// Unlike GetPlayer, this returns the last player with a matching name when there are
+		/// duplicates.
+		/// </summary>
+		public GalaxyPlayer GetPlayerByName(string name)
+		{
+			GalaxyPlayer result = null;
+			foreach (GalaxyPlayer player in this.players)
+			{
+				if (player.DesignName == name)
+					result = player;
+			}
+			return result;
+		}
+
+		// readonly
+		[Browsable(false)]
+		public List<GalaxyEntity> Entities
+		{
+			get { return this.entities; }
+		}
+		[Browsable(false)]
+		public List<GalaxyPosEntity> PosEntities
+		{
+			get { return this.posEntities; }
+		}
+		[Browsable(false)]
+		public List<GalaxyStar> Stars
+		{
+			get { return this.stars; }
+		}
+
+		// The zoom level
+		[Category("Edit"), DisplayName("Zoom Level")]
+		public float PixelsPerGalaxyUnit
+		{
+			get { return this.pixelsPerGalaxyUnit; }
+			set
+			{
+				this.pixelsPerGalaxyUnit = value;
+				// The zoom never goes below 0.2 pixels per unit, which keeps the scale above zero.
+				// This setter raises no change event.
+				this.pixelsPerGalaxyUnit = Math.Max(0.2f, this.pixelsPerGalaxyUnit);
+			}
+		}
+
+		#region Backing Store Properties
+		// currently selected entity
+		[Browsable(false)]
+		public GalaxyEntity SelectedEntity
+		{
+			get { return this.selectedEntity; }
+			set
+			{
+				this.selectedEntity = value;
+				this.OnChanged(GalaxyTemplateChangeType.SelectedEntity);
+			}
+		}
+		#endregion
+
+		#endregion
+
+		#region backing store stuff
+
+		public void HandleTemplateNameChanged(string old, string newName)
+		{
+			// update the templates
+			foreach (GalaxyScenarioPlanetItemsTemplate template in this.templates)
+			{
+				// Only the first template with the old name is renamed, while every entity is told
+				// about the change.
+				if (template.Name == old)
+				{
+					template.Name = newName;
+					break;
+				}
+			}
+			// update the planets
+			foreach (GalaxyEntity entity in this.entities)
+			{
+				entity.HandleTemplateNameChanged(old, newName);
+			}
+		}
+		public void HandleTemplateRemoved(string name)
+		{
+			// update the templates
+			foreach (GalaxyScenarioPlanetItemsTemplate template in this.templates)
+			{
+				// The loop stops right after the removal, which keeps the foreach from continuing
+				// over a list that has just been modified.
+				if (template.Name == name)
+				{
+					this.templates.Remove(template);
+					break;
+				}
+			}
+			// update the planets
+			foreach (GalaxyEntity entity in this.entities)
+			{
+				entity.HandleTemplateRemoved(name);
+			}
+		}
+
+		public bool HasEntity(GalaxyEntity entity)
+		{
+			return this.entities.Contains(entity);
+		}
+
+		private void AddStar(GalaxyStar star)
+		{
+			// The star is registered in entities, posEntities and stars before FixupGalaxy runs,
+			// so the fixup can see it and grow the map to fit it.
+			star.HandleAddedToGalaxyTemplate();
+			this.entities.Add(star);
+			this.posEntities.Add(star);
+			this.stars.Add(star);
+			this.FixupGalaxy();
+			this.OnChanged(GalaxyTemplateChangeType.Entities);
+		}
+
+		// add a star by creating and initializing a star
+		public GalaxyStar AddStar(string type, Point pos)
+		{
+			// Design names come from a counter that only ever increases. It is saved with the
+			// scenario and restored on load, so removing a star never lets its name be reused.
+			string designName = string.Format("Star{0}", this.nextStarNameUniqueId);
+			++this.nextStarNameUniqueId;
+
+			GalaxyStar star = new GalaxyStar(this);
+			star.DesignName = designName;
+			star.Type = type;
+			star.Position = pos;
+			star.Radius = this.defaultStarRadius;
+
+			this.AddStar(star);
+
+			return star;
+		}
+
+		private void AddPlanet(GalaxyPlanet planet)
+		{
+			planet.HandleAddedToGalaxyTemplate();
+			this.entities.Add(planet);
+			this.posEntities.Add(planet);
+			this.FixupGalaxy();
+			this.OnChanged(GalaxyTemplateChangeType.Entities);
+		}
+
+		// add a planet by creating and initializing a planet
+		public GalaxyPlanet AddPlanet(string type, Point pos, GalaxyStar star)
+		{
+			string designName = string.Format("Planet{0}", this.nextPlanetNameUniqueId);
+			++this.nextPlanetNameUniqueId;
+
+			GalaxyPlanet planet = new GalaxyPlanet(this, star);
+			planet.DesignName = designName;
+			planet.Type = type;
+			planet.Position = pos;
+
+			this.AddPlanet(planet);
+			// Whichever branch runs, this block has no lasting effect. The new planet becomes the
+			// selection regardless.
+			if (this.selectedEntity != null && this.selectedEntity.Star == star)
+			{
+				GalaxyPosEntity closest = (GalaxyPosEntity)this.selectedEntity;
+			}
+			else
+			{
+				star.GetClosestPosEntity(planet);
+			}
+			// Setting the property, rather than the field, also raises the SelectedEntity change.
+			this.SelectedEntity = planet;
+
+			return planet;
+		}
+
+		// how can two endpoints be connected
+		public CanAddConnection GetCanAddConnection(GalaxyPosEntity endPointA, GalaxyPosEntity endPointB)
+		{
+			CanAddConnection result = CanAddConnection.Yes;
+			// The checks run in order and only the first failure is reported. Connections are only
+			// allowed between two entities under the same star. HasEquivalentConnection is only
+			// reached once both ends are known to share that star.
+			if (endPointA == endPointB)
+			{
+				result = CanAddConnection.NoAsDuplicateEndPoints;
+			}
+			else if (endPointA.Star != endPointB.Star)
+			{
+				result = CanAddConnection.NoAsStarsDiffer;
+			}
+			else if (endPointA.Star.HasEquivalentConnection(endPointA, endPointB))
+			{
+				result = CanAddConnection.NoAsAlreadyExists;
+			}
+			return result;
+		}
+
+		private void AddConnection(GalaxyConnection connection)
+		{
+			connection.HandleAddedToGalaxyTemplate();
+			// Connections go to the front of the entity list, while stars and planets are appended
+			// at the end. Anything that walks the list in order meets connections before the
+			// entities they join.
+			this.entities.Insert(0, connection);
+			this.OnChanged(GalaxyTemplateChangeType.Entities);
+		}
+
+		public void AddConnection(GalaxyPosEntity endPointA, GalaxyPosEntity endPointB)
+		{
+			if (this.GetCanAddConnection(endPointA, endPointB) == CanAddConnection.Yes)
+			{
+				GalaxyConnection connection = new GalaxyConnection(this, endPointA, endPointB, endPointA.Star);
+				this.AddConnection(connection);
+			}
+		}
+
+		public void RemoveEntity(GalaxyEntity entity)
+		{
+			entity.HandleRemovedFromGalaxyTemplate();
+			this.entities.Remove(entity);
+			if (entity is GalaxyPosEntity)
+				this.posEntities.Remove((GalaxyPosEntity)entity);
+			// An exact type check is used here, matching the check in HandleEntityChanged. A
+			// subclass of GalaxyStar would not be removed from stars.
+			if (entity.GetType() == typeof(GalaxyStar))
+				this.stars.Remove((GalaxyStar)entity);
+			// The selection is cleared so it never points at an entity that is no longer in the
+			// galaxy.
+			if (this.SelectedEntity == entity)
+				this.SelectedEntity = null;
+
+			this.OnChanged(GalaxyTemplateChangeType.Entities);
+		}
+
+		public void EditEntity(GalaxyEntity entity)
+		{
+			Type type = entity.GetType();
+		}
+
+		public void AddTemplate(string name)
+		{
+			GalaxyScenarioPlanetItemsTemplate template = new GalaxyScenarioPlanetItemsTemplate();
+			template.Name = name;
+			this.templates.Add(template);
+		}
+		public void RemoveTemplate(string name)
+		{
+			foreach (GalaxyScenarioPlanetItemsTemplate template in this.templates)
+			{
+				if (template.Name == name)
+				{
+					this.templates.Remove(template);
+					break;
+				}
+			}
+		}
+
+		#endregion
+
+		private void CopyPropertiesToScenario(GalaxyScenario scenario)
+		{
+			scenario.IsBrowsable = this.IsBrowsable;
+			scenario.BrowsePictureName = this.BrowsePictureName;
+			scenario.BrowseDescription = this.BrowseDescription;
+			scenario.GalaxyWidth = this.GalaxyWidth;
+			scenario.GalaxyHeight = this.GalaxyHeight;
+			scenario.IsFirstCapitalShipIsFlagship = this.IsFirstCapitalShipIsFlagship;
+			// The editor holds densities as whole percentages, while the scenario holds fractions.
+			// For example, 15 becomes 0.15. Loading multiplies by 100 and truncates, so a stored
+			// 0.155 reads back as 15.
+			scenario.PlanetArtifactDensity = (float)(this.ArtifactDensity / 100.0);
+			scenario.PlanetBonusDensity = (float)(this.PlanetBonusDensity / 100.0);
+			scenario.MetersPerGalaxyUnit = this.MetersPerGalaxyUnit;
+			scenario.PixelsPerGalaxyUnit = this.PixelsPerGalaxyUnit;
+			scenario.NextStarNameUniqueId = this.NextStarNameUniqueId;
+			scenario.NextPlanetNameUniqueId = this.NextPlanetNameUniqueId;
+			scenario.RecommendedGameTypes = this.RecommendedGameTypes;
+			// The level slots are fixed indexes: 0 population, 1 civilian, 2 tactical, 3 home, 4
+			// artifact, 5 infrastructure. CopyPropertiesFromScenario reads the same indexes, so
+			// both methods must change together.
+			scenario.SetStartingHomePlanetLevel(4, this.HomePlanetsArtifact);
+			scenario.SetStartingHomePlanetLevel(1, this.HomePlanetsCivilianModules);
+			scenario.SetStartingHomePlanetLevel(2, this.HomePlanetsTacticalModules);
+			scenario.SetStartingHomePlanetLevel(5, this.HomePlanetsInfrastructure);
+			scenario.SetStartingHomePlanetLevel(3, this.HomePlanetsHome);
+			scenario.SetStartingHomePlanetLevel(0, this.HomePlanetsPopulation);
+
+			// copy the templates
+			GalaxyScenarioPlanetItemsTemplate[] templates = new GalaxyScenarioPlanetItemsTemplate[this.templates.Count];
+			for (int i = 0; i < this.templates.Count; ++i)
+			{
+				templates[i] = this.templates[i];
+			}
+			scenario.Templates = templates;
+		}
+		private void CopyPropertiesFromScenario(GalaxyScenario scenario)
+		{
+			this.IsBrowsable = scenario.IsBrowsable;
+			this.BrowsePictureName = scenario.BrowsePictureName;
+			this.BrowseDescription = scenario.BrowseDescription;
+			this.GalaxyWidth = scenario.GalaxyWidth;
+			this.GalaxyHeight = scenario.GalaxyHeight;
+			this.IsFirstCapitalShipIsFlagship = scenario.IsFirstCapitalShipIsFlagship;
+			this.ArtifactDensity = (int)(scenario.PlanetArtifactDensity * 100);
+			this.PlanetBonusDensity = (int)(scenario.PlanetBonusDensity * 100);
+			this.MetersPerGalaxyUnit = scenario.MetersPerGalaxyUnit;
+			this.PixelsPerGalaxyUnit = scenario.PixelsPerGalaxyUnit;
+			this.NextStarNameUniqueId = scenario.NextStarNameUniqueId;
+			this.NextPlanetNameUniqueId = scenario.NextPlanetNameUniqueId;
+			this.RecommendedGameTypes = scenario.RecommendedGameTypes;
+			this.HomePlanetsArtifact = scenario.StartingHomePlanetLevels[4];
+			this.HomePlanetsCivilianModules = scenario.StartingHomePlanetLevels[1];
+			this.HomePlanetsTacticalModules = scenario.StartingHomePlanetLevels[2];
+			this.HomePlanetsInfrastructure = scenario.StartingHomePlanetLevels[5];
+			this.HomePlanetsHome = scenario.StartingHomePlanetLevels[3];
+			this.HomePlanetsPopulation = scenario.StartingHomePlanetLevels[0];
+
+			// copy the templates
+			this.Templates.Clear();
+			for (int i = 0; i < scenario.Templates.Length; ++i)
+			{
+				this.Templates.Add(scenario.Templates[i]);
+			}
+		}
+		private void CopyPlayersToScenario(GalaxyScenario scenario)
+		{
+			foreach (GalaxyPlayer player in this.players)
+			{
+				scenario.AddPlayer(GalaxyPlayer.ToScenario(player));
+			}
+		}
+
+		private void CopyPlayersFromScenario(GalaxyScenario scenario)
+		{
+			foreach (GalaxyScenarioPlayer player in scenario.Players)
+			{
+				this.AddPlayer(GalaxyPlayer.FromScenario(this, player));
+			}
+		}
+
+		private void CopyStarsToScenario(GalaxyScenario scenario)
+		{
+			foreach (GalaxyStar star in this.stars)
+			{
+				GalaxyScenarioStar scenarioStar = GalaxyStar.ToScenario(star);
+				foreach (GalaxyPlanet planet in star.Planets)
+				{
+					scenarioStar.AddPlanet(GalaxyPlanet.ToScenario(planet));
+				}
+				foreach (GalaxyConnection connection in star.Connections)
+				{
+					scenarioStar.AddConnection(GalaxyConnection.ToScenario(connection));
+				}
+				scenario.AddStar(scenarioStar);
+			}
+		}
+		private void CopyStarsFromScenario(GalaxyScenario scenario)
+		{
+			foreach (GalaxyScenarioStar scenarioStar in scenario.Stars)
+			{
+				GalaxyStar star = GalaxyStar.FromScenario(this, scenarioStar);
+				this.AddStar(star);
+				foreach (GalaxyScenarioPlanet scenarioPlanet in scenarioStar.Planets)
+				{
+					this.AddPlanet(GalaxyPlanet.FromScenario(this, star, scenarioPlanet));
+				}
+				foreach (GalaxyScenarioConnection scenarioConnection in scenarioStar.Connections)
+				{
+					this.AddConnection(GalaxyConnection.FromScenario(this, star, scenarioConnection));
+				}
+			}
+		}
+		
+		private void CopyTemplatesFromScenario(GalaxyScenario scenario)
+		{
+			foreach (GalaxyScenarioPlanetItemsTemplate template in scenario.Templates)
+			{
+				this.templates.Add(template);
+			}
+		}
+
+		public void Save(string fileName)
+		{
+			GalaxyScenario galaxy = new GalaxyScenario();
+			this.CopyPropertiesToScenario(galaxy);
+			this.CopyPlayersToScenario(galaxy);
+			this.CopyStarsToScenario(galaxy);
+			using (FileArchive archive = new FileArchive(fileName, FileArchiveParams.Write))
+			{
+				galaxy.WriteContents(archive);
+			}
+			// The file name is recorded only after the write finishes, so an exception during the
+			// write leaves the previous name in place.
+			this.lastUsedFileName = fileName;
+		}
+		public void Load(string fileName)
+		{
+			GalaxyScenario galaxy = new GalaxyScenario();
+			using (FileArchive archive = new FileArchive(fileName, FileArchiveParams.Read))
+			{
+				galaxy.ReadContents(archive);
+			}
+
+			// A random scenario is randomized with the current seed, and then the seed is
+			// advanced. Loading the same random file twice therefore gives different layouts,
+			// while a fresh editor always starts from seed 1.
+			if (galaxy.IsRandom)
+			{
+				galaxy.Randomize(this.randomSeed);
+				++this.randomSeed;
+			}
+
+			// Both flags suppress change events and fixups while the model is rebuilt. They must
+			// be set before Reset so that Reset's OnAllChanged is silent. They must be cleared
+			// before the OnAllChanged below, otherwise that final notification would be dropped
+			// too.
+			this.ignoreGalaxyChanges = true;
+			this.ignoreEntityChanges = true;
+			// Passing false skips the default star and players, so the galaxy holds only what the
+			// file contains.
+			this.Reset(false);
+			this.CopyPropertiesFromScenario(galaxy);
+			this.CopyPlayersFromScenario(galaxy);
+			this.CopyStarsFromScenario(galaxy);
+			// CopyPropertiesFromScenario has already cleared Templates and added the scenario's
+			// templates. This call adds them a second time, so the list ends up holding each of
+			// the scenario's templates twice.
+			this.CopyTemplatesFromScenario(galaxy);
+			this.ignoreGalaxyChanges = false;
+			this.ignoreEntityChanges = false;
+            this.OnAllChanged();
+
+			this.lastUsedFileName = fileName;
+		}
+
+		protected void OnAllChanged()
+		{
+			// Raises one event for every member of GalaxyTemplateChangeType, so each view
+			// refreshes whatever it depends on.
+			foreach (GalaxyTemplateChangeType type in Enum.GetValues(typeof(GalaxyTemplateChangeType)))
+			{
+				this.OnChanged(type);
+			}
+		}
+		protected void OnChanged(GalaxyTemplateChangeType changeType)
+		{
+            // Entity changes use a separate flag. HandlePlayerChanged is never suppressed.
+            if (!this.ignoreGalaxyChanges && this.onTemplateChanged != null)
+			{
+                this.onTemplateChanged(this, changeType);
+			}
+		}
+
+        public void HandlePlayerNameChanged(string oldName, string newName)
+        {
+            // update the planets
+            foreach (GalaxyEntity entity in this.entities)
+            {
+                entity.HandlePlayerNameChanged(oldName, newName);
+            }
+        }
+
+		public void HandleEntityChanged(GalaxyEntity entity, GalaxyEntityChangeType changeType)
+		{
+			if (!this.ignoreEntityChanges)
+			{
+				// if the star's size or position changed...
+                if (changeType == GalaxyEntityChangeType.Position && entity.GetType() == typeof(GalaxyStar))
+                {
+                    this.FixupGalaxy();
+                }
+
+				// chain the entity changed event
+                if (this.onEntityChanged != null)
+                {
+                    this.onEntityChanged(entity, changeType);
+                }
+			}
+		}
+		public void HandlePlayerChanged(GalaxyPlayer player, GalaxyPlayerChangeType changeType)
+		{
+			if (this.onPlayerChanged != null)
+			{
+				this.onPlayerChanged(player, changeType);
+			}
+		}
+
+		public void FixupGalaxy()
+		{
+			// Load sets ignoreGalaxyChanges, so no fixup runs while stars are being added one by
+			// one from the file. The positions read from the file are kept as they are during
+			// loading.
+			if (!this.ignoreGalaxyChanges)
+			{
+				// Moving a star here raises entity change notifications. With entity changes
+				// ignored, HandleEntityChanged does not call FixupGalaxy again for each of those
+				// moves, and views are not notified once per star. The flag is cleared again at
+				// the end of this method.
+				this.ignoreEntityChanges = true;
+				foreach (GalaxyStar star in this.stars)
+				{
+					// Shifts a star right or down just far enough that its left and top edges are
+					// no longer negative. For example, a star at X=40 with radius 100 gets xAdjust
+					// = -min(0, floor(-60)) = 60 and moves to X=100. Stars already inside the map
+					// get an adjustment of 0 and stay where they are.
+					int xAdjust = -Math.Min(0, (int)Math.Floor(star.Position.X - star.Radius));
+					int yAdjust = -Math.Min(0, (int)Math.Floor(star.Position.Y - star.Radius));
+					Size adjust = new Size(xAdjust, yAdjust);
+					star.Position += adjust;
+				}
+				float width = this.galaxyWidth;
+				float height = this.galaxyHeight;
+				foreach (GalaxyStar star in this.stars)
+				{
+					// The map only ever grows to fit the stars' right and bottom edges. It is
+					// never reduced below its current size. For example, a 300-wide map with a
+					// star at X=250 and radius 100 becomes 350 wide.
+					width = Math.Max(width, (int)Math.Ceiling((star.Position.X + star.Radius)));
+					height = Math.Max(height, (int)Math.Ceiling((star.Position.Y + star.Radius)));
+				}
+				// MinGalaxyWidth and MinGalaxyHeight set a lower bound that applies even when the
+				// map has no stars. Both default to 0 unless the caller sets them.
+				this.galaxyWidth = Math.Max(this.MinGalaxyWidth, width);
+				this.galaxyHeight = Math.Max(this.MinGalaxyHeight, height);
+				this.OnChanged(GalaxyTemplateChangeType.Dimensions);
+				this.ignoreEntityChanges = false;
+			}
+		}
+	}
+}
