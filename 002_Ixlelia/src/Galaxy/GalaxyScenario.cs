@@ -440,11 +440,13 @@ namespace Ixlelia.Galaxy
         public string Type
         {
             get { return new string((char*)&entity->type); }
+            set { entity->type.Assign(value); }
         }
 
         public string Owner
         {
             get { return new string((char*)&entity->owner); }
+            set { entity->owner.Assign(value); }
         }
 
         public float X
@@ -484,12 +486,26 @@ namespace Ixlelia.Galaxy
 
         public GalaxyScenarioAsteroid(Iron.GalaxyScenarioAsteroid* _asteroid)
         {
-            // Asteroids can only be built as copies of an existing native asteroid, since there is
-            // no default constructor.
+            // Builds a copy of an existing native asteroid; the default constructor below builds
+            // an empty one.
             Iron.GalaxyScenarioAsteroid* memory = (Iron.GalaxyScenarioAsteroid*)Native.New(196);
             try
             {
                 asteroid = memory != null ? Native.Construct(memory, _asteroid) : null;
+            }
+            catch
+            {
+                Native.Delete(memory);
+                throw;
+            }
+        }
+
+        public GalaxyScenarioAsteroid()
+        {
+            Iron.GalaxyScenarioAsteroid* memory = (Iron.GalaxyScenarioAsteroid*)Native.New(196);
+            try
+            {
+                asteroid = memory != null ? Native.Construct(memory) : null;
             }
             catch
             {
@@ -554,6 +570,7 @@ namespace Ixlelia.Galaxy
             // The type field is not a plain character buffer, so EntityDefName.GetValue turns it
             // into a character pointer before it is copied into a string.
             get { return new string(Iron.EntityDefName.GetValue(&asteroid->type)); }
+            set { asteroid->type.Assign(value); }
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

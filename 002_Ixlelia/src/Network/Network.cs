@@ -11,6 +11,20 @@ namespace Ixlelia.Network
     UnknownFailure  = -1
   };
 
+  public enum IcoAddPlayerResult
+  {
+    Success,
+    InvalidName,
+    DuplicateName,
+    HasMaximumPlayers,
+    NameChangedBySql
+  };
+
+  public enum IcoLoginAccountResult
+  {
+    UnknownFailure = -1
+  };
+
   public class IcoRenamePlayerResults
   {
 
