@@ -480,6 +480,22 @@ namespace GalaxyForge
 			return result;
 		}
 
+		// get a planet by name
+		public GalaxyPlanet GetPlanet(string name)
+		{
+			foreach (GalaxyStar star in this.stars)
+			{
+				foreach (GalaxyPlanet planet in star.Planets)
+				{
+					if (planet.DesignName == name)
+					{
+						return planet;
+					}
+				}
+			}
+			return null;
+		}
+
 		// readonly
 		[Browsable(false)]
 		public List<GalaxyEntity> Entities
@@ -682,8 +698,63 @@ namespace GalaxyForge
 			}
 		}
 
+		// placed entities and asteroids are added like planets, but never move the stars
+		private void AddPlacedItem(GalaxyPosEntity item)
+		{
+			item.HandleAddedToGalaxyTemplate();
+			this.entities.Add(item);
+			this.posEntities.Add(item);
+			this.OnChanged(GalaxyTemplateChangeType.Entities);
+		}
+
+		// add an entity placed at a planet or star, x and y in meters from it
+		public GalaxyPlacedEntity AddPlacedEntity(GalaxyPosEntity body, float x, float y)
+		{
+			GalaxyPlacedEntity entity = new GalaxyPlacedEntity(this, body);
+			entity.X = x;
+			entity.Y = y;
+
+			this.AddPlacedItem(entity);
+
+			return entity;
+		}
+
+		// add an asteroid placed at a planet, x and y in meters from it
+		public GalaxyPlacedAsteroid AddAsteroid(GalaxyPlanet planet, float x, float y)
+		{
+			GalaxyPlacedAsteroid asteroid = new GalaxyPlacedAsteroid(this, planet);
+			asteroid.X = x;
+			asteroid.Y = y;
+
+			this.AddPlacedItem(asteroid);
+
+			return asteroid;
+		}
+
+		// does other hang on entity, so that it goes when entity goes
+		private static bool IsAttachedTo(GalaxyEntity other, GalaxyEntity entity)
+		{
+			GalaxyConnection connection = other as GalaxyConnection;
+			GalaxyPlacedEntity placedEntity = other as GalaxyPlacedEntity;
+			GalaxyPlacedAsteroid asteroid = other as GalaxyPlacedAsteroid;
+			return (other != entity && other.Star == entity)
+				|| (connection != null && (connection.EndPointA == entity || connection.EndPointB == entity))
+				|| (placedEntity != null && placedEntity.planet == entity)
+				|| (asteroid != null && asteroid.planet == entity);
+		}
+
 		public void RemoveEntity(GalaxyEntity entity)
 		{
+			// What hangs on the entity goes first: a star's planets and connections, a planet's
+			// connections, placed entities and asteroids. No saved file then names a removed
+			// entity.
+			foreach (GalaxyEntity other in this.entities.ToArray())
+			{
+				if (this.entities.Contains(other) && IsAttachedTo(other, entity))
+				{
+					this.RemoveEntity(other);
+				}
+			}
 			entity.HandleRemovedFromGalaxyTemplate();
 			this.entities.Remove(entity);
 			if (entity is GalaxyPosEntity)
@@ -828,9 +899,16 @@ namespace GalaxyForge
 			{
 				GalaxyStar star = GalaxyStar.FromScenario(this, scenarioStar);
 				this.AddStar(star);
+				this.CopyPlacedEntitiesFromScenario(star, scenarioStar.Entities);
 				foreach (GalaxyScenarioPlanet scenarioPlanet in scenarioStar.Planets)
 				{
-					this.AddPlanet(GalaxyPlanet.FromScenario(this, star, scenarioPlanet));
+					GalaxyPlanet planet = GalaxyPlanet.FromScenario(this, star, scenarioPlanet);
+					this.AddPlanet(planet);
+					this.CopyPlacedEntitiesFromScenario(planet, scenarioPlanet.Entities);
+					foreach (GalaxyScenarioAsteroid scenarioAsteroid in scenarioPlanet.Asteroids)
+					{
+						this.AddPlacedItem(GalaxyPlacedAsteroid.FromScenario(this, planet, scenarioAsteroid));
+					}
 				}
 				foreach (GalaxyScenarioConnection scenarioConnection in scenarioStar.Connections)
 				{
@@ -839,11 +917,11 @@ namespace GalaxyForge
 			}
 		}
 		
-		private void CopyTemplatesFromScenario(GalaxyScenario scenario)
+		private void CopyPlacedEntitiesFromScenario(GalaxyPosEntity body, List<GalaxyScenarioEntity> scenarioEntities)
 		{
-			foreach (GalaxyScenarioPlanetItemsTemplate template in scenario.Templates)
+			foreach (GalaxyScenarioEntity scenarioEntity in scenarioEntities)
 			{
-				this.templates.Add(template);
+				this.AddPlacedItem(GalaxyPlacedEntity.FromScenario(this, body, scenarioEntity));
 			}
 		}
 
@@ -889,11 +967,8 @@ namespace GalaxyForge
 			this.Reset(false);
 			this.CopyPropertiesFromScenario(galaxy);
 			this.CopyPlayersFromScenario(galaxy);
+			// CopyPropertiesFromScenario has already loaded the scenario's templates, once each.
 			this.CopyStarsFromScenario(galaxy);
-			// CopyPropertiesFromScenario has already cleared Templates and added the scenario's
-			// templates. This call adds them a second time, so the list ends up holding each of
-			// the scenario's templates twice.
-			this.CopyTemplatesFromScenario(galaxy);
 			this.ignoreGalaxyChanges = false;
 			this.ignoreEntityChanges = false;
             this.OnAllChanged();
