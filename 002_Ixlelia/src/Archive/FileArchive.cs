@@ -41,7 +41,7 @@ namespace Ixlelia.Archive
             }
         }
 
-        public bool IsReading
+        bool IsReading
         {
             get { return writer == null; }
         }
