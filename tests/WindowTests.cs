@@ -59,6 +59,17 @@ namespace GalaxyForge.Tests
 
                 template.GalaxyWidth = 400;
                 Assert.Equal(new Size(800, 600), canvas.Size);
+
+                // File > New: the grid's last paint shows the new home planet as it ends up.
+                form.Show();
+                string painted = null;
+                grid.Paint += delegate
+                {
+                    GalaxyPlanet shown = grid.SelectedObject as GalaxyPlanet;
+                    painted = shown == null ? null : shown.DesignName + " " + shown.IsHomePlanet + " " + shown.Owner;
+                };
+                ((ToolStripMenuItem)form.MainMenuStrip.Items[0]).DropDownItems[0].PerformClick();
+                Assert.Equal("Planet1 True NewPlayer1", painted);
             }
         }
 

@@ -63,6 +63,7 @@ namespace GalaxyForge
             split.SplitterDistance = 700;
 
             galaxyTemplate.onTemplateChanged += HandleTemplateChanged;
+            galaxyTemplate.onEntityChanged += delegate { propertyGrid.Refresh(); };
             HandleTemplateChanged(galaxyTemplate, GalaxyTemplateChangeType.SelectedEntity);
         }
 
