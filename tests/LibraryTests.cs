@@ -35,8 +35,12 @@ namespace GalaxyForge.Tests
             {
                 scenarioEvent.paramInt_2 = 7;
                 scenarioEvent.paramFloat = 1.5f;
+                condition.type = (Iron.TriggerConditionType.Enum)2;
+                condition.typeWrite = "PlanetOwned";
                 trigger.AddEvent(scenarioEvent);
                 trigger.AddCondition(condition);
+                Iron.GalaxyScenarioCondition* added = condition.ToUnmanagedPtr();
+                Assert.Equal("PlanetOwned 2", new string((char*)&added->typeWrite) + " " + (int)added->type);
                 trigger.AddAction(action);
                 using (GalaxyScenarioEvent events = trigger.events)
                 {

@@ -246,17 +246,21 @@ namespace GalaxyForge
             pe.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             if (System.IO.File.Exists(fileName))
             {
-                Bitmap image = new Bitmap(fileName);
-                // Centres the image on rect: rect (100,100,20,20) with a 32x32 image gives
-                // (94,94,32,32).
-                result = new Rectangle(rect.X - image.Width / 2 + rect.Width / 2, rect.Y - image.Height / 2 + rect.Height / 2, image.Width, image.Height);
-                pe.Graphics.DrawImage(image, result);
+                using (Bitmap image = new Bitmap(fileName))
+                {
+                    // Centres the image on rect: rect (100,100,20,20) with a 32x32 image gives
+                    // (94,94,32,32).
+                    result = new Rectangle(rect.X - image.Width / 2 + rect.Width / 2, rect.Y - image.Height / 2 + rect.Height / 2, image.Width, image.Height);
+                    pe.Graphics.DrawImage(image, result);
+                }
             }
             else if (System.IO.File.Exists(defaultFileName))
             {
-                Bitmap image = new Bitmap(defaultFileName);
-                result = new Rectangle(rect.X - image.Width / 2 + rect.Width / 2, rect.Y - image.Height / 2 + rect.Height / 2, image.Width, image.Height);
-                pe.Graphics.DrawImage(image, result);
+                using (Bitmap image = new Bitmap(defaultFileName))
+                {
+                    result = new Rectangle(rect.X - image.Width / 2 + rect.Width / 2, rect.Y - image.Height / 2 + rect.Height / 2, image.Width, image.Height);
+                    pe.Graphics.DrawImage(image, result);
+                }
             }
             else
             {
@@ -274,16 +278,20 @@ namespace GalaxyForge
 
             if (IsSelected)
             {
-                Pen selectionPen = new Pen(Color.White, 3.0f);
-                pe.Graphics.DrawEllipse(selectionPen, result);
+                using (Pen selectionPen = new Pen(Color.White, 3.0f))
+                {
+                    pe.Graphics.DrawEllipse(selectionPen, result);
+                }
             }
 
             if (caption != "")
             {
-                Font printFont = new Font("Arial", 10);
-                // The caption sits above the drawn area, one font height plus 4 px higher than its
-                // top edge.
-                pe.Graphics.DrawString(caption, printFont, Brushes.White, result.Left, result.Top - printFont.Height - 4);
+                using (Font printFont = new Font("Arial", 10))
+                {
+                    // The caption sits above the drawn area, one font height plus 4 px higher than
+                    // its top edge.
+                    pe.Graphics.DrawString(caption, printFont, Brushes.White, result.Left, result.Top - printFont.Height - 4);
+                }
             }
         }
         /// <summary>
@@ -295,17 +303,21 @@ namespace GalaxyForge
             pe.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             if (System.IO.File.Exists(fileName))
             {
-                Bitmap image = new Bitmap(fileName);
-                // Image halves use integer division, so a 33 px wide image is offset by 16, not
-                // 16.5.
-                result = new RectangleF(rect.X - image.Width / 2 + rect.Width / 2, rect.Y - image.Height / 2 + rect.Height / 2, image.Width, image.Height);
-                pe.Graphics.DrawImage(image, result);
+                using (Bitmap image = new Bitmap(fileName))
+                {
+                    // Image halves use integer division, so a 33 px wide image is offset by 16,
+                    // not 16.5.
+                    result = new RectangleF(rect.X - image.Width / 2 + rect.Width / 2, rect.Y - image.Height / 2 + rect.Height / 2, image.Width, image.Height);
+                    pe.Graphics.DrawImage(image, result);
+                }
             }
             else if (System.IO.File.Exists(defaultFileName))
             {
-                Bitmap image = new Bitmap(defaultFileName);
-                result = new RectangleF(rect.X - image.Width / 2 + rect.Width / 2, rect.Y - image.Height / 2 + rect.Height / 2, image.Width, image.Height);
-                pe.Graphics.DrawImage(image, result);
+                using (Bitmap image = new Bitmap(defaultFileName))
+                {
+                    result = new RectangleF(rect.X - image.Width / 2 + rect.Width / 2, rect.Y - image.Height / 2 + rect.Height / 2, image.Width, image.Height);
+                    pe.Graphics.DrawImage(image, result);
+                }
             }
             else
             {
@@ -322,14 +334,18 @@ namespace GalaxyForge
 
             if (IsSelected)
             {
-                Pen selectionPen = new Pen(Color.White, 3.0f);
-                pe.Graphics.DrawEllipse(selectionPen, result);
+                using (Pen selectionPen = new Pen(Color.White, 3.0f))
+                {
+                    pe.Graphics.DrawEllipse(selectionPen, result);
+                }
             }
 
             if (caption != "")
             {
-                Font printFont = new Font("Arial", 10);
-                pe.Graphics.DrawString(caption, printFont, Brushes.White, result.Left, result.Top - printFont.Height - 4);
+                using (Font printFont = new Font("Arial", 10))
+                {
+                    pe.Graphics.DrawString(caption, printFont, Brushes.White, result.Left, result.Top - printFont.Height - 4);
+                }
             }
         }
 
@@ -533,7 +549,6 @@ namespace GalaxyForge
 
         [Category("4 - Properties")]
         [Description("This controls the max number of refinerys can support.")]
-        [Editor(typeof(AsteroidNameEditor), typeof(UITypeEditor))]
         public int MaxRefineryCount
         {
             get
@@ -548,7 +563,6 @@ namespace GalaxyForge
 
         [Category("4 - Properties")]
         [Description("This controls the rate at which the resource is gathered.")]
-        [Editor(typeof(AsteroidNameEditor), typeof(UITypeEditor))]
         public float ExtractionRate
         {
             get
@@ -563,7 +577,6 @@ namespace GalaxyForge
 
         [Category("4 - Properties")]
         [Description("This controls the extraction rate added per refinery.")]
-        [Editor(typeof(AsteroidNameEditor), typeof(UITypeEditor))]
         public float RefineryRate
         {
             get

@@ -79,6 +79,8 @@ namespace Iron
 
     public struct GalaxyScenarioCondition
     {
+        public TriggerConditionType.Enum type;
+        public FixedString typeWrite;
     }
 
     public struct GalaxyScenarioAction

@@ -133,13 +133,10 @@ namespace Ixlelia.Galaxy
             }
         }
         /// <summary>
-        /// Type and typeWrite live only in managed fields and are never copied into the native
-        /// entity, so AddCondition passes the native object without them.
+        /// Type and typeWrite are kept in the native entity, so AddCondition passes them on.
         /// </summary>
-        Iron.TriggerConditionType.Enum _type;
-        public Iron.TriggerConditionType.Enum type { get { return _type; } set { _type = value; } }
-        string _typeWrite;
-        public string typeWrite { get { return _typeWrite; } set { _typeWrite = value; } }
+        public Iron.TriggerConditionType.Enum type { get { return entity->type; } set { entity->type = value; } }
+        public string typeWrite { get { return new string((char*)&entity->typeWrite); } set { entity->typeWrite.Assign(value); } }
 
         private void ReleaseEntity()
         {
