@@ -814,15 +814,14 @@ namespace GalaxyForge
 			scenario.NextStarNameUniqueId = this.NextStarNameUniqueId;
 			scenario.NextPlanetNameUniqueId = this.NextPlanetNameUniqueId;
 			scenario.RecommendedGameTypes = this.RecommendedGameTypes;
-			// The level slots are fixed indexes: 0 population, 1 civilian, 2 tactical, 3 home, 4
-			// artifact, 5 infrastructure. CopyPropertiesFromScenario reads the same indexes, so
-			// both methods must change together.
-			scenario.SetStartingHomePlanetLevel(4, this.HomePlanetsArtifact);
-			scenario.SetStartingHomePlanetLevel(1, this.HomePlanetsCivilianModules);
-			scenario.SetStartingHomePlanetLevel(2, this.HomePlanetsTacticalModules);
-			scenario.SetStartingHomePlanetLevel(5, this.HomePlanetsInfrastructure);
-			scenario.SetStartingHomePlanetLevel(3, this.HomePlanetsHome);
-			scenario.SetStartingHomePlanetLevel(0, this.HomePlanetsPopulation);
+			// The level slots are indexed by UpgradePathTypes. CopyPropertiesFromScenario reads the
+			// same indexes, so both methods must change together.
+			scenario.SetStartingHomePlanetLevel((int)UpgradePathTypes.ArtifactLevel, this.HomePlanetsArtifact);
+			scenario.SetStartingHomePlanetLevel((int)UpgradePathTypes.CivilianModules, this.HomePlanetsCivilianModules);
+			scenario.SetStartingHomePlanetLevel((int)UpgradePathTypes.TacticalModules, this.HomePlanetsTacticalModules);
+			scenario.SetStartingHomePlanetLevel((int)UpgradePathTypes.Infrastructure, this.HomePlanetsInfrastructure);
+			scenario.SetStartingHomePlanetLevel((int)UpgradePathTypes.Home, this.HomePlanetsHome);
+			scenario.SetStartingHomePlanetLevel((int)UpgradePathTypes.Population, this.HomePlanetsPopulation);
 
 			// copy the templates
 			GalaxyScenarioPlanetItemsTemplate[] templates = new GalaxyScenarioPlanetItemsTemplate[this.templates.Count];
@@ -847,12 +846,12 @@ namespace GalaxyForge
 			this.NextStarNameUniqueId = scenario.NextStarNameUniqueId;
 			this.NextPlanetNameUniqueId = scenario.NextPlanetNameUniqueId;
 			this.RecommendedGameTypes = scenario.RecommendedGameTypes;
-			this.HomePlanetsArtifact = scenario.StartingHomePlanetLevels[4];
-			this.HomePlanetsCivilianModules = scenario.StartingHomePlanetLevels[1];
-			this.HomePlanetsTacticalModules = scenario.StartingHomePlanetLevels[2];
-			this.HomePlanetsInfrastructure = scenario.StartingHomePlanetLevels[5];
-			this.HomePlanetsHome = scenario.StartingHomePlanetLevels[3];
-			this.HomePlanetsPopulation = scenario.StartingHomePlanetLevels[0];
+			this.HomePlanetsArtifact = scenario.StartingHomePlanetLevels[(int)UpgradePathTypes.ArtifactLevel];
+			this.HomePlanetsCivilianModules = scenario.StartingHomePlanetLevels[(int)UpgradePathTypes.CivilianModules];
+			this.HomePlanetsTacticalModules = scenario.StartingHomePlanetLevels[(int)UpgradePathTypes.TacticalModules];
+			this.HomePlanetsInfrastructure = scenario.StartingHomePlanetLevels[(int)UpgradePathTypes.Infrastructure];
+			this.HomePlanetsHome = scenario.StartingHomePlanetLevels[(int)UpgradePathTypes.Home];
+			this.HomePlanetsPopulation = scenario.StartingHomePlanetLevels[(int)UpgradePathTypes.Population];
 
 			// copy the templates
 			this.Templates.Clear();
