@@ -55,9 +55,9 @@ namespace GalaxyForge
             if (editorService != null)
             {
                 SelectionControl ctrl = new SelectionControl(editorService);
-                foreach (string playerType in Items)
+                foreach (string item in Items)
                 {
-                    ctrl.Items.Add(playerType);
+                    ctrl.Items.Add(item);
                 }
                 ctrl.SelectedItem = value;
                 editorService.DropDownControl(ctrl);
