@@ -39,15 +39,15 @@ namespace GalaxyForge.Tests
             GalaxyPlacedEntity entity = template.AddPlacedEntity(planet, 100, 0);
             GalaxyPlacedEntity starEntity = template.AddPlacedEntity(star, 0, 100);
             GalaxyPlacedAsteroid asteroid = template.AddAsteroid(planet, 0, 50);
-            Assert.Same(entity, Assert.Single(planet.Entites));
+            Assert.Same(entity, Assert.Single(planet.Entities));
             Assert.Same(asteroid, Assert.Single(planet.Asteroids));
-            Assert.Same(starEntity, Assert.Single(star.Entites));
+            Assert.Same(starEntity, Assert.Single(star.Entities));
             Assert.Equal(new[] { connection.EndPointA, connection.EndPointB }, new GalaxyPosEntity[] { star, planet });
             Assert.Subset(new HashSet<GalaxyEntity>(template.Entities), new HashSet<GalaxyEntity> { planet, connection, entity, starEntity, asteroid });
 
             template.RemoveEntity(star.Connections[1]);
             template.RemoveEntity(starEntity);
-            Assert.Empty(star.Entites);
+            Assert.Empty(star.Entities);
             template.SelectedEntity = asteroid;
             template.RemoveEntity(planet);
             Assert.Empty(star.Connections);
@@ -179,7 +179,7 @@ namespace GalaxyForge.Tests
             Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
             Assert.Equal(new[] { "Rich", "Poor" }, loaded.Templates.Select(t => t.Name));
             GalaxyPlanet loadedPlanet = loaded.GetPlanet(planet.DesignName);
-            GalaxyPlacedEntity loadedEntity = Assert.Single(loadedPlanet.Entites);
+            GalaxyPlacedEntity loadedEntity = Assert.Single(loadedPlanet.Entities);
             Assert.Equal(new[] { "Frigate", "NewPlayer1", "Poor" }, new[] { loadedEntity.Type, loadedEntity.Owner, loadedPlanet.PlanetItemsTemplateName });
             Assert.Equal(2, Assert.Single(loadedPlanet.Asteroids).MaxRefineryCount);
             Assert.Same(loadedPlanet, loaded.Stars[0].Connections.Single().EndPointB);

@@ -95,7 +95,7 @@ namespace GalaxyForge.Tests
 
                 canvas.CreationType = CreationType.ENTITY;
                 Press(canvas, MouseButtons.Left, 304, 250);
-                Assert.Equal(50000f, Assert.Single(planet.Entites).X);
+                Assert.Equal(50000f, Assert.Single(planet.Entities).X);
 
                 canvas.CreationType = CreationType.ASTEROID;
                 Press(canvas, MouseButtons.Left, 293, 250);

@@ -226,7 +226,7 @@ namespace GalaxyForge
         }
 
         [Browsable(false)]
-        public List<GalaxyPlacedEntity> Entites
+        public List<GalaxyPlacedEntity> Entities
         {
             get
             {

@@ -32,7 +32,7 @@ namespace GalaxyForge
             scenarioPlanet.Owner = planet.owner;
             scenarioPlanet.IsHomePlanet = planet.isHomePlanet;
             scenarioPlanet.PlanetItemsTemplateName = planet.planetItemsTemplateName;
-            foreach (GalaxyPlacedEntity entity in planet.Entites)
+            foreach (GalaxyPlacedEntity entity in planet.Entities)
             {
                 scenarioPlanet.Entities.Add(GalaxyPlacedEntity.ToScenario(entity));
             }

@@ -31,7 +31,7 @@ namespace GalaxyForge
             scenarioStar.Type = star.type;
             scenarioStar.Position = star.Position;
             scenarioStar.Radius = star.radius;
-            foreach (GalaxyPlacedEntity entity in star.Entites)
+            foreach (GalaxyPlacedEntity entity in star.Entities)
             {
                 scenarioStar.Entities.Add(GalaxyPlacedEntity.ToScenario(entity));
             }
