@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace Ixlelia.Galaxy
 {
@@ -158,7 +157,7 @@ namespace Ixlelia.Galaxy
             return entity;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -276,7 +275,7 @@ namespace Ixlelia.Galaxy
             }
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -376,7 +375,7 @@ namespace Ixlelia.Galaxy
             entity->addAction(action.ToUnmanagedPtr());
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -570,7 +569,7 @@ namespace Ixlelia.Galaxy
             set { asteroid->type.Assign(value); }
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {

@@ -1,5 +1,3 @@
-using System.Runtime.InteropServices;
-
 namespace Ixlelia.Galaxy
 {
     unsafe public partial class GalaxyScenarioEvent
@@ -14,7 +12,7 @@ namespace Ixlelia.Galaxy
             }
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -48,7 +46,7 @@ namespace Ixlelia.Galaxy
             }
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
