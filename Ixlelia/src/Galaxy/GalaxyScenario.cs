@@ -102,9 +102,7 @@ namespace Ixlelia.Galaxy
 
         public void Dispose()
         {
-           
-            // Dispose(bool) and ReleaseEntity are not declared in this class, so they must come
-            // from its other partial declaration.
+            // Dispose(bool) and ReleaseEntity are in GalaxyScenarioRelease.cs.
             this.Dispose(true);
             GC.SuppressFinalize(this);
         }
@@ -279,8 +277,7 @@ namespace Ixlelia.Galaxy
         {
             if (disposing)
             {
-                // ReleaseEntity is not declared here, so it must be supplied by the other part of
-                // this partial class.
+                // ReleaseEntity is in GalaxyScenarioRelease.cs.
                 ReleaseEntity();
             }
         }
@@ -467,8 +464,7 @@ namespace Ixlelia.Galaxy
 
         public void Dispose()
         {
-            // Dispose(bool) is not declared in this part of the partial class and must be defined
-            // elsewhere for this to compile.
+            // Dispose(bool) is in GalaxyScenarioRelease.cs.
             Dispose(true);
             GC.SuppressFinalize(this);
         }
