@@ -344,11 +344,11 @@ namespace Ixlelia.Galaxy
             return entity;
         }
 
-        public void AddEvent(GalaxyScenarioEvent events)
+        public void AddEvent(GalaxyScenarioEvent scenarioEvent)
         {
             // Only the native pointer is passed, so the managed event must stay undisposed for as
             // long as the native side uses it.
-            entity->addEvent(events.ToUnmanagedPtr());
+            entity->addEvent(scenarioEvent.ToUnmanagedPtr());
         }
 
         public GalaxyScenarioEvent events
